@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PoofScript : MonoBehaviour {
+
+	// Update is called once per frame
+	void Update () {
+		if(particleSystem.isStopped) {
+			DestroyObject(gameObject);
+		}
+	}
+}
