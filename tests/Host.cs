@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Host {
+	public static void Begin(int usevr) {
+		PlayerPrefs.SetInt("usevr", usevr);
+		Play.Begin();
+	}
+
+	public static string Run(params string[] commands) {
+		TextWriter console = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		try {
+			foreach (string command in commands) {
+				Play.Command(command);
+			}
+		} finally {
+			Console.SetOut(console);
+		}
+		return output.ToString();
+	}
+
+	public static T Find<T>() {
+		return Engine.All<T>().First();
+	}
+}
