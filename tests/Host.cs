@@ -12,6 +12,20 @@ static class Host {
 		Play.Begin();
 	}
 
+	public static ControlScript Game(int usevr) {
+		Begin(usevr);
+		Engine.Load(1);
+		return Find<ControlScript>();
+	}
+
+	public static ControlScript Built(int usevr) {
+		ControlScript cs = Game(usevr);
+		for (int n = 0; n < 100 && !cs.donebuilding; n++) {
+			Run("wait 10");
+		}
+		return cs;
+	}
+
 	public static string Run(params string[] commands) {
 		TextWriter console = Console.Out;
 		StringWriter output = new StringWriter();
