@@ -26,6 +26,18 @@ static class Host {
 		return cs;
 	}
 
+	public static string Wraith(ControlScript cs) {
+		string heard = Run("goto 100 100");
+		for (int n = 0; n < 200000 && cs.dactive == null; n++) {
+			heard = Run("wait 1");
+		}
+		return heard;
+	}
+
+	public static string Face(Vector3 place) {
+		return Run(FormattableString.Invariant($"face {place.x} {place.z}"));
+	}
+
 	public static string Run(params string[] commands) {
 		TextWriter console = Console.Out;
 		StringWriter output = new StringWriter();

@@ -19,6 +19,7 @@ public static class Play {
 		Engine.levels = new Action[] { Title, Game };
 		Engine.quit = false;
 		Engine.held.Clear();
+		Engine.drawn.Clear();
 		Engine.Load(0);
 		shown = "";
 		level = -1;
