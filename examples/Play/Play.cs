@@ -33,8 +33,7 @@ public static class Play {
 		string[] place = rest.Split(' ');
 		float x = 0f, z = 0f, frames = 1f;
 		bool point = place.Length == 2 && player != null && Number(place[0], out x) && Number(place[1], out z);
-		if (words[0] == "wait" && Number(rest, out frames)) {
-		} else if (words[0] == "click" && rest != "") {
+		if (words[0] == "click" && rest != "") {
 			Engine.click = rest;
 		} else if (words[0] == "press" && rest != "") {
 			Engine.down.Add(rest);
@@ -46,7 +45,7 @@ public static class Play {
 			player.transform.position = new Vector3(x, player.transform.position.y, z);
 		} else if (words[0] == "face" && point) {
 			player.transform.LookAt(new Vector3(x, player.transform.position.y, z));
-		} else {
+		} else if (words[0] != "wait" || !Number(rest, out frames)) {
 			Console.WriteLine("?");
 			return;
 		}
