@@ -276,25 +276,17 @@ public class ControlScript : MonoBehaviour {
 				if(!Maze[i,j].flow) {
 					stop = true;
 					if(!Maze[i,j].north && j < 14 && Maze[i,j+1].flow) {
-						if(Maze[i,j+1].flow) {
-							Maze[i,j].north = true;
-							Maze[i,j+1].south = true;
-						}
+						Maze[i,j].north = true;
+						Maze[i,j+1].south = true;
 					} else if(!Maze[i,j].south && j > 0 && Maze[i,j-1].flow) {
-						if(Maze[i,j-1].flow) {
-							Maze[i,j].south = true;
-							Maze[i,j-1].north = true;
-						}
+						Maze[i,j].south = true;
+						Maze[i,j-1].north = true;
 					} else if(!Maze[i,j].east && i < 14 && Maze[i+1,j].flow) {
-						if(Maze[i+1,j].flow) {
-							Maze[i,j].east = true;
-							Maze[i+1,j].west = true;
-						}
+						Maze[i,j].east = true;
+						Maze[i+1,j].west = true;
 					} else if(!Maze[i,j].west && i > 0 && Maze[i-1,j].flow) {
-						if(Maze[i-1,j].flow) {
-							Maze[i,j].west = true;
-							Maze[i-1,j].east = true;
-						}
+						Maze[i,j].west = true;
+						Maze[i-1,j].east = true;
 					}
 				}
 			}
