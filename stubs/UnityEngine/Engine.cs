@@ -95,9 +95,9 @@ namespace UnityEngine {
 			}
 		}
 
-		static void Send(MonoBehaviour b, string message) {
+		internal static object Send(MonoBehaviour b, string message) {
 			MethodInfo m = b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			m?.Invoke(b, BindingFlags.DoNotWrapExceptions, null, null, null);
+			return m?.Invoke(b, BindingFlags.DoNotWrapExceptions, null, null, null);
 		}
 
 		static void Leave(GameObject g) {

@@ -48,7 +48,7 @@ namespace UnityEngine {
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag) {
-			return FindGameObjectsWithTag(tag).FirstOrDefault();
+			return Engine.scene.FirstOrDefault(g => g.tag == tag);
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag) {
@@ -100,7 +100,7 @@ namespace UnityEngine {
 		internal bool started;
 
 		public void StartCoroutine(string methodName) {
-			Engine.Resume(this, (IEnumerator)GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(this, null));
+			Engine.Resume(this, (IEnumerator)Engine.Send(this, methodName));
 		}
 
 		public static void print(object message) {
