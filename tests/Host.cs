@@ -19,7 +19,10 @@ static class Host {
 	}
 
 	public static ControlScript Built(int usevr) {
-		ControlScript cs = Game(usevr);
+		return Build(Game(usevr));
+	}
+
+	public static ControlScript Build(ControlScript cs) {
 		for (int n = 0; n < 100 && !cs.donebuilding; n++) {
 			Run("wait 10");
 		}

@@ -8,14 +8,14 @@ public class MazeTests {
 	public void MazeIsBuiltWhollyReachableWithSpawnPointsInItsOpenings() {
 		ControlScript cs = Host.Game(0);
 		Assert.Contains("screen: LOADING...", Host.Run("wait 1"));
-		cs = Host.Built(0);
+		Host.Build(cs);
 		List<string> spawns = GameObject.FindGameObjectsWithTag("Respawn").Select(g => g.transform.position.ToString()).ToList();
 		string[] walls = { "NorthWall", "SouthWall", "EastWall", "WestWall" };
+		Vector3[] gaps = { new Vector3(0f, 0f, 2.5f), new Vector3(0f, 0f, -2.5f), new Vector3(2.5f, 0f, 0f), new Vector3(-2.5f, 0f, 0f) };
 		for (int i = 0; i < 15; i++) {
 			for (int j = 0; j < 15; j++) {
 				ControlScript.Section s = cs.Maze[i, j];
 				bool[] open = { s.north, s.south, s.east, s.west };
-				Vector3[] gaps = { new Vector3(0f, 0f, 2.5f), new Vector3(0f, 0f, -2.5f), new Vector3(2.5f, 0f, 0f), new Vector3(-2.5f, 0f, 0f) };
 				Assert.Equal("MazePart" + s.which + "(Clone)", s.parts.name);
 				Assert.Equal(new Vector3(i * 10, 0f, j * 10).ToString(), s.parts.transform.position.ToString());
 				for (int k = 0; k < 4; k++) {
@@ -94,7 +94,7 @@ public class MazeTests {
 	public void OculusRiftModeUsesTheEyeCamerasAndDrawsForEachEye() {
 		ControlScript cs = Host.Game(1);
 		Assert.Contains("screen: LOADING... | LOADING...", Host.Run("wait 1"));
-		cs = Host.Built(1);
+		Host.Build(cs);
 		Assert.True(!cs.cam.enabled && cs.ocl.enabled && cs.ocr.enabled && cs.oculus.enabled);
 		Assert.True(cs.flashlight == cs.altflashlight && cs.altflashlight.enabled);
 		Assert.Equal((0.016f, 0.01f, 20f), (cs.oculus.IPD, cs.oculus.NearClipPlane, cs.oculus.FarClipPlane));
