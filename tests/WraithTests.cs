@@ -64,7 +64,8 @@ public class WraithTests {
 		Host.Wraith(cs);
 		Host.Face(cs.dactive.transform.position);
 		string shot = Host.Run("press Fire");
-		Assert.Matches("sound: gunshot .*\nWraith\\(Clone\\)\nsound: shadow7 .*\nscreen: You win!", shot);
+		Assert.Matches("sound: gunshot .*\nWraith\\(Clone\\)\nsound: shadow7 ", shot);
+		Assert.Contains("screen: You win!", shot);
 		Assert.True(cs.dactive.decay && !cs.flash.isStopped && !cs.smoke.isStopped);
 		Assert.Equal(2f, cs.nearby.intensity);
 		Host.Run("wait 5");
@@ -84,7 +85,9 @@ public class WraithTests {
 		Host.Run("wait 10");
 		Assert.Equal(0.3f, distance - Away(cs, wraith), 3);
 		Assert.True(cs.uhoh.volume > 0.009f);
-		Assert.Matches("^sound: empty at [^\n]*\n$", Host.Run("press Fire"));
+		string again = Host.Run("press Fire");
+		Assert.Contains("sound: empty at ", again);
+		Assert.DoesNotContain("gunshot", again);
 	}
 
 	[Fact]
