@@ -490,7 +490,6 @@ public class ControlScript : MonoBehaviour {
 					smoke.Play();
 					if(dactive != null) {
 						RaycastHit hit;
-						hit = new RaycastHit();
 						
 						Ray ray = new Ray(Camera.main.transform.position, Camera.main.transform.forward);
 						if(Physics.Raycast(ray, out hit)) {
