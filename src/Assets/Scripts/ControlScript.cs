@@ -455,13 +455,13 @@ public class ControlScript : MonoBehaviour {
 			}
 		} else if(Input.GetButton("Coordinates")) {
 			if(firedbullet) {
-				var myint1 = ((int)((player.transform.position.x+5)/10));
-				var myint2 = ((int)((player.transform.position.z+5)/10));
+				var coordx = (int)((player.transform.position.x+5)/10);
+				var coordz = (int)((player.transform.position.z+5)/10);
 				if(usevr) {
-					GUI.Label(new Rect(Screen.width/4, Screen.height/4*3-25, 100, 50), myint1.ToString() + " / " + myint2.ToString());
-					GUI.Label(new Rect(Screen.width/4*3-100, Screen.height/4*3-25, 100, 50), myint1.ToString() + " / " + myint2.ToString());
+					GUI.Label(new Rect(Screen.width/4, Screen.height/4*3-25, 100, 50), coordx.ToString() + " / " + coordz.ToString());
+					GUI.Label(new Rect(Screen.width/4*3-100, Screen.height/4*3-25, 100, 50), coordx.ToString() + " / " + coordz.ToString());
 				} else {
-					GUI.Label(new Rect(Screen.width/2-50, Screen.height/4*3-25, 100, 50), myint1.ToString() + " / " + myint2.ToString());
+					GUI.Label(new Rect(Screen.width/2-50, Screen.height/4*3-25, 100, 50), coordx.ToString() + " / " + coordz.ToString());
 				}
 			} else {
 				if(usevr) {
@@ -549,9 +549,9 @@ public class ControlScript : MonoBehaviour {
 					Vector3 pos = FindNearestSpawn();
 					if(pos.x > -6f) {
 						if(spawnpick < maxdist*0.075f && dactive == null) {
-							GameObject goru = (GameObject)Instantiate(death, pos, Quaternion.identity);
+							GameObject wraith = (GameObject)Instantiate(death, pos, Quaternion.identity);
 							Instantiate(poof, pos, Quaternion.identity);
-							dactive = goru.GetComponent<DeathScript>();
+							dactive = wraith.GetComponent<DeathScript>();
 						} else {
 							Instantiate(shadow, pos, Quaternion.identity);
 							Instantiate(poof, pos, Quaternion.identity);
