@@ -27,7 +27,7 @@ public class SwingScript : MonoBehaviour {
 		bool oldvr = usevr;
 		
 		if (fadein) {
-			bool bRe;
+			bool clicked;
 			string txt = "Ok";
 			if (firstclick){
 				if (secondclick){
@@ -45,22 +45,14 @@ public class SwingScript : MonoBehaviour {
 					Screen.height / 4 * 3 - 25,
 					100, 50),
 					txt);
-				bRe = false;
-				if (bRight){
-					bRe = true;
-				}else{
-					bRe = false;
-				}
-				if (bLeft){
-					bRe = true;
-				}
+				clicked = bLeft || bRight;
 			}else{
-				bRe = GUI.Button(new Rect(Screen.width / 2 - 50,
+				clicked = GUI.Button(new Rect(Screen.width / 2 - 50,
 					Screen.height / 4 * 3 - 25,
 					100, 50),
 					txt);
 			}
-			if (bRe){
+			if (clicked){
 				if (firstclick){
 					if (secondclick){
 						if (usevr){
