@@ -195,16 +195,12 @@ public class SwingScript : MonoBehaviour {
 		transform.Rotate(new Vector3(0,swingamt,0));
 		if (transform.rotation.y < 90){
 			if (transform.rotation.y >= 0){
-				if (!swingleft){
-					swingleft = !swingleft;
-				}
+				swingleft = true;
 			}
 		}
 		
 		if (transform.rotation.y >= 90 || transform.rotation.y < 0){
-			if (swingleft){
-				swingleft = !swingleft;
-			}
+			swingleft = false;
 		}
 		
 		if (swingleft){
